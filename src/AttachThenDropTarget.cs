@@ -1,0 +1,39 @@
+using UnityEngine;
+
+/// <summary>
+/// An item that a patroller can carry; Taken tells patrollers it is claimed or already delivered.
+/// </summary>
+internal class AttachThenDropTarget : MonoBehaviour
+{
+    public Transform Destination;
+    public float ProximityMinimum = 1.3f;
+    public bool Taken;
+
+    private Vector3 _startPos;
+    private Quaternion _startRot;
+
+    public CheckpointSaveData OnCheckpoint()
+    {
+        return new CheckpointSaveData() 
+        { 
+            Position = transform.position, 
+            Rotation = transform.rotation,
+            Data1 = Taken ? 1 : 0
+        };
+    }
+
+    public void LoadCheckpoint(CheckpointSaveData csd)
+    {
+        Taken = csd.Data1 > 0;
+        transform.position = csd.Position;
+        transform.rotation = csd.Rotation;
+        // Unparenting drops an item that was in a patroller's hand at load time.
+        transform.parent = null;
+    }
+
+    public float Priority
+    {
+        // Lower priority than patrollers, which report 1.
+        get { return -100; }
+    }
+}

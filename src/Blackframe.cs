@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+class Blackframe : MonoBehaviour {
+
+    public bool BlackFrame;
+
+    /// <summary>
+    /// The flag is cleared before drawing, so each set draws for one OnGUI call only.
+    /// </summary>
+    public void OnGUI() {
+        if(BlackFrame) {
+            BlackFrame = false;
+            Texture2D black = new Texture2D(1, 1, TextureFormat.ARGB32, false);
+            black.SetPixel(0, 0, new Color(0, 0, 0, 0));
+            black.Apply();
+            GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), black);
+        }
+    }
+}

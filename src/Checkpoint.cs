@@ -1,0 +1,33 @@
+using UnityEngine;
+
+class Checkpoint : MonoBehaviour
+{
+    public Checkpoint()
+    {
+    }
+
+    public void OnTriggerEnter(Collider c)
+    {
+        // Only the player's collider triggers this, and every entry calls ReachCheckpoint again.
+        if (c.GetComponent<PlayerNavMeshController>() != null)
+        {
+            Debug.Log("Checkpoint reached");
+            LevelSetup.Instance.ReachCheckpoint();
+        }
+    }
+}
+
+public class CheckpointSaveData
+{
+    public CheckpointSaveData()
+    {
+    }
+
+    public UnityEngine.Vector3 Position;
+
+    public UnityEngine.Quaternion Rotation;
+
+    public int Data1;
+
+    public float Data2;
+}

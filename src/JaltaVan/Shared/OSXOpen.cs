@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace JaltaVan.Shared
+{
+	public class OSXOpen : IOpen  
+	{
+		public void OpenFolderToDisplayFile(string filePath)
+		{
+		}
+	}
+}

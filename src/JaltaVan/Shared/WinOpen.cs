@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace JaltaVan.Shared
+{
+	public class WinOpen : IOpen  
+	{	
+		public void OpenFolderToDisplayFile(string filePath)
+		{
+		}
+	}
+}
