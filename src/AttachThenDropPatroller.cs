@@ -9,7 +9,7 @@ using UnityEngine;
 /// Walks every AttachThenDropTarget in the scene, carries each to its Destination, then returns to
 /// HomePosition.
 /// </summary>
-internal class AttachThenDropPatroller : MonoBehaviour 
+internal class AttachThenDropPatroller : MonoBehaviour, ICheckpoint
 {
 
     public float SlowSpeed = -1;

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// An item that a patroller can carry; Taken tells patrollers it is claimed or already delivered.
 /// </summary>
-internal class AttachThenDropTarget : MonoBehaviour
+internal class AttachThenDropTarget : MonoBehaviour, ICheckpoint
 {
     public Transform Destination;
     public float ProximityMinimum = 1.3f;

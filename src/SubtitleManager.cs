@@ -30,7 +30,7 @@ class SubtitleManager : MonoBehaviour {
     /// Does nothing without an instance and display. A newer call replaces both the text and the
     /// timer.
     /// </summary>
-    public static void SetSubtitle(string dialogue, float time) {
+    public static void SetSubtitle(string dialogue, float time = 8f) {
         if(Instance == null || Instance.Display == null) {
             return;
         }

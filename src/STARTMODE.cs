@@ -1,0 +1,9 @@
+/// <summary>
+/// When PhysicsRecorderManager starts recording.
+/// </summary>
+public enum STARTMODE
+{
+	OnPlay,
+	AfterSeconds,
+	OnKeyPress
+}
