@@ -42,6 +42,17 @@ public abstract class Level
         }
     }
 
+    /// <summary>Walkable ground with its top at y 0, and a camera looking down on it.</summary>
+    protected static GameObject MakeGround()
+    {
+        var ground = Make("Ground", new Vector3(0, -0.5f, 0));
+        ground.layer = LayerMask.NameToLayer("Walkable");
+        ground.AddComponent<BoxCollider>().size = new Vector3(40, 1, 40);
+        Activate(ground);
+        MakeCamera(new Vector3(0, 10, -8), new Vector3(40, 0, 0));
+        return ground;
+    }
+
     protected static void Run(float seconds) { Engine.Run(seconds); }
 
     protected static Camera MakeCamera(Vector3 position, Vector3 euler)
@@ -71,7 +82,7 @@ public abstract class Level
         Engine.Step(1 / 30f);
     }
 
-    /// <summary>A level's LevelSetup with a walking player, as every playable level has.</summary>
+    /// <summary>A level's LevelSetup, still inactive, with a walking player, as every playable level has.</summary>
     internal static LevelSetup MakeLevel(Vector3 playerAt = default(Vector3))
     {
         var player = Make("willa", playerAt);
@@ -82,7 +93,7 @@ public abstract class Level
         controller.Animator = player.AddComponent<Animator>();
         var level = Make("Level").AddComponent<LevelSetup>();
         level.Player = player;
-        Activate(player, controller.MarkerMoveObject, level.gameObject);
+        Activate(player, controller.MarkerMoveObject);
         return level;
     }
 
