@@ -33,7 +33,8 @@ internal class AttachThenDropTarget : MonoBehaviour, ICheckpoint
 
     public float Priority
     {
-        // Lower priority than patrollers, which report 1.
-        get { return -100; }
+        // Higher priority than patrollers, which report 1, so Taken is restored before they pick
+        // targets again.
+        get { return 100; }
     }
 }
