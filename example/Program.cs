@@ -88,10 +88,7 @@ static class Program
         flashlight.AlertColor = Color.yellow;
         flashlight.FoundColor = Color.red;
 
-        foreach (var root in Roots)
-        {
-            root.SetActive(true);
-        }
+        Engine.ActivateRoots(Roots.ToArray());
 
         Play(4);
         Click(new Vector3(3, 0, 6));

@@ -36,10 +36,7 @@ public abstract class Level
 
     protected static void Activate(params GameObject[] roots)
     {
-        foreach (var root in roots)
-        {
-            root.SetActive(true);
-        }
+        Engine.ActivateRoots(roots);
     }
 
     /// <summary>Walkable ground with its top at y 0, and a camera looking down on it.</summary>
