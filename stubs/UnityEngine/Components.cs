@@ -64,7 +64,6 @@ namespace UnityEngine
         public Vector3 point;
         public float distance;
         public Collider collider;
-        public Transform transform { get { return collider.transform; } }
     }
 
     public static class Physics
@@ -129,7 +128,7 @@ namespace UnityEngine
         public Vector2 velocity;
     }
 
-    public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
+    public enum NavMeshPathStatus { PathComplete }
 
     /// <summary>No navigation mesh: an agent walks in a straight line to its destination.</summary>
     public class NavMeshAgent : Behaviour
@@ -171,7 +170,7 @@ namespace UnityEngine
         public bool carving;
     }
 
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum CameraClearFlags { Skybox = 1, Color = 2 }
 
     public class Camera : Behaviour
     {
@@ -202,7 +201,7 @@ namespace UnityEngine
         }
     }
 
-    public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }
+    public enum AvatarIKGoal { LeftHand = 2, RightHand = 3 }
 
     /// <summary>Keeps its parameters, the state asked for and the IK targets; plays no animation.</summary>
     public class Animator : Behaviour
@@ -345,7 +344,7 @@ namespace UnityEngine
         public Vector3 GetPosition(int index) { return _positions[index]; }
     }
 
-    public enum LightShadows { None, Hard, Soft }
+    public enum LightShadows { None }
 
     public class Light : Behaviour
     {

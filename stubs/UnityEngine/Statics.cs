@@ -160,8 +160,8 @@ namespace UnityEngine
         public static void DrawFrustum(Vector3 center, float fov, float maxRange, float minRange, float aspect) { }
     }
 
-    public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
-    public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
+    public enum FullScreenMovieControlMode { Hidden = 3 }
+    public enum FullScreenMovieScalingMode { AspectFit = 1 }
 
     public static class Handheld
     {
