@@ -6,14 +6,6 @@ using Xunit;
 
 public class CutsceneTests : Level
 {
-    static SubtitleManager Subtitles()
-    {
-        var subtitles = Make("Subtitles").AddComponent<SubtitleManager>();
-        subtitles.Display = subtitles.gameObject.AddComponent<Text>();
-        subtitles.Background = Make("Background", Vector3.zero, subtitles.transform);
-        return subtitles;
-    }
-
     static GameObject Music()
     {
         var music = Make("Music");
@@ -26,7 +18,7 @@ public class CutsceneTests : Level
     public void SubtitlesShowUntilTheirTimeAndZonesShowTheirsOnce()
     {
         SubtitleManager.SetSubtitle("nobody listens");
-        var subtitles = Subtitles();
+        var subtitles = MakeSubtitles();
         var level = MakeLevel(new Vector3(0, 0, -9));
         var hint = Make("Hint Zone").AddComponent<HintZone>();
         hint.gameObject.AddComponent<BoxCollider>();
@@ -128,7 +120,7 @@ public class CutsceneTests : Level
     [Fact]
     public void SequencerEventsFireAtTheirTimes()
     {
-        var subtitles = Subtitles();
+        var subtitles = MakeSubtitles();
         var actor = Make("Actor");
         actor.AddComponent<Animator>();
         actor.AddComponent<MeshRenderer>();

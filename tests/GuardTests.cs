@@ -23,19 +23,10 @@ public class GuardTests : Level
         return new EnemyPatroller.PatrolDestination { Destination = post.transform, WaitBeforeMoving = wait, OnArrival = new UnityEngine.Events.UnityEvent() };
     }
 
-    static SubtitleManager Subtitles()
-    {
-        var subtitles = Make("Subtitles").AddComponent<SubtitleManager>();
-        subtitles.Display = Make("Text", Vector3.zero, subtitles.transform).AddComponent<Text>();
-        subtitles.Background = Make("Background", Vector3.zero, subtitles.transform);
-        Activate(subtitles.gameObject);
-        return subtitles;
-    }
-
     [Fact]
     public void PatrolWalksItsRouteAndActsOnArrival()
     {
-        var subtitles = Subtitles();
+        var subtitles = MakeSubtitles();
         var a = Post(new Vector3(4, 0, 0));
         a.AnimationStateTrigger = "Look";
         a.SoundName = "Hum";

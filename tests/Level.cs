@@ -50,6 +50,16 @@ public abstract class Level
         return ground;
     }
 
+    /// <summary>The level's subtitle display, active.</summary>
+    internal static SubtitleManager MakeSubtitles()
+    {
+        var subtitles = Make("Subtitles").AddComponent<SubtitleManager>();
+        subtitles.Display = subtitles.gameObject.AddComponent<UnityEngine.UI.Text>();
+        subtitles.Background = Make("Background", Vector3.zero, subtitles.transform);
+        Activate(subtitles.gameObject);
+        return subtitles;
+    }
+
     protected static void Run(float seconds) { Engine.Run(seconds); }
 
     protected static Camera MakeCamera(Vector3 position, Vector3 euler)

@@ -67,9 +67,7 @@ public class PlayerTests : Level
         var door = Make("Door");
         var sounds = Make("Sound Groups");
         sounds.AddComponent<DarkTonic.MasterAudio.DynamicSoundGroupCreator>().enabled = false;
-        var subtitles = Make("Subtitles").AddComponent<SubtitleManager>();
-        subtitles.Display = Make("Text", Vector3.zero, subtitles.transform).AddComponent<Text>();
-        subtitles.Background = Make("Background", Vector3.zero, subtitles.transform);
+        var subtitles = MakeSubtitles();
         var card = Make("Title Card").AddComponent<TitleCardManager>();
         card.Card = Make("Card", Vector3.zero, card.transform);
         card.Number = card.Card.AddComponent<Text>();

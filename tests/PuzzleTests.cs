@@ -82,9 +82,7 @@ public class PuzzleTests : Level
     public void FireplacesLockOnTheMastersFrameAndRelightOnAMismatch()
     {
         MakeCamera(new Vector3(0, 12, -2), new Vector3(60, 0, 0));
-        var subtitles = Make("Subtitles").AddComponent<SubtitleManager>();
-        subtitles.Display = subtitles.gameObject.AddComponent<Text>();
-        subtitles.Background = Make("Background", Vector3.zero, subtitles.transform);
+        var subtitles = MakeSubtitles();
         var level = MakeLevel(new Vector3(0, 0, 8));
         var fires = new[] { -3, 3, 20 }.Select(x =>
         {

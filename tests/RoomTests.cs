@@ -143,9 +143,7 @@ public class RoomTests : Level
     [Fact]
     public void InnStagesRunFromFiresToWindowsToUpstairs()
     {
-        var subtitles = Make("Subtitles").AddComponent<SubtitleManager>();
-        subtitles.Display = subtitles.gameObject.AddComponent<Text>();
-        subtitles.Background = Make("Background", Vector3.zero, subtitles.transform);
+        var subtitles = MakeSubtitles();
         var level = MakeLevel(new Vector3(0, 0, -9));
         var inn = Make("Inn").AddComponent<InnManager>();
         inn.FireplaceDownstairs = Make("Downstairs");
@@ -238,9 +236,7 @@ public class RoomTests : Level
     public void SwitchesActWhenClickedCloseEnough()
     {
         MakeCamera(new Vector3(0, 12, -2), new Vector3(60, 0, 0));
-        var subtitles = Make("Subtitles").AddComponent<SubtitleManager>();
-        subtitles.Display = subtitles.gameObject.AddComponent<Text>();
-        subtitles.Background = Make("Background", Vector3.zero, subtitles.transform);
+        var subtitles = MakeSubtitles();
         var level = MakeLevel(new Vector3(0, 0, 9));
         var lever = Make("Lever", new Vector3(0, 0, 10));
         lever.AddComponent<BoxCollider>();
