@@ -123,7 +123,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        bool _enabled = true;
+        internal bool _enabled = true;
         internal bool awoken, started;
 
         public bool enabled
