@@ -90,6 +90,12 @@ static class Program
 
         Engine.ActivateRoots(Roots.ToArray());
 
+        Engine.Step(1 / 30f);
+        if (Engine.HasQuit)
+        {
+            Console.WriteLine("The game quit before its first frame.");
+            return;
+        }
         Play(4);
         Click(new Vector3(3, 0, 6));
         Play(2.5f);
