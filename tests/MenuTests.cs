@@ -166,10 +166,11 @@ public class MenuTests : Level
         Activate(screen.gameObject);
         Run(0.1f);
         Assert.Contains("GUI: texture Title", Log.ToString());
-        Press(KeyCode.Escape);
-        Assert.True(Engine.HasQuit);
         Input.SetMouseButton(0, true);
         Engine.Step(1 / 30f);
         Assert.Equal("Farm", Application.loadedLevelName);
+        Activate(Make("Start").AddComponent<StartScreen>().gameObject);
+        Press(KeyCode.Escape);
+        Assert.True(Engine.HasQuit);
     }
 }
