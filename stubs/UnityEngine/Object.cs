@@ -150,7 +150,7 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopAllCoroutines() { Engine.Coroutines.RemoveAll(c => c.owner == this && c.Stop()); }
+        public void StopAllCoroutines() { foreach (var c in Engine.Coroutines.Where(c => c.owner == this)) c.Stop(); }
 
         public void Invoke(string methodName, float time)
         {
@@ -244,7 +244,7 @@ namespace UnityEngine
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Push(routine); }
 
-        internal bool Stop() { done = true; return true; }
+        internal void Stop() { done = true; }
 
         internal bool Ready
         {
