@@ -12,7 +12,8 @@ class FieldOfView : MonoBehaviour
 
     /// <summary>
     /// The height difference must lie between min and max; the angle from forward is measured
-    /// flat, and doubled to compare against the full angle, as EnemyFlashlight does.
+    /// flat, and doubled to compare against the full angle, as EnemyFlashlight does. As with its
+    /// dynamic light, a collider tagged with "Col" (other than "willa") in between hides the position.
     /// </summary>
     public bool IsPositionInFieldOfView(Vector3 position, float min, float max)
     {
@@ -24,6 +25,10 @@ class FieldOfView : MonoBehaviour
         offset.y = 0;
         Vector3 forward = transform.forward;
         forward.y = 0;
-        return Vector3.Angle(offset, forward) * 2 <= angle;
+        if (Vector3.Angle(offset, forward) * 2 > angle) return false;
+        Vector3 origin = transform.position + Vector3.up * .2f;
+        foreach (var hit in Physics.RaycastAll(origin, position - transform.position, Vector3.Distance(position, origin)))
+            if (hit.collider.tag.Contains("Col") && hit.collider.name != "willa") return false;
+        return true;
     }
 }

@@ -218,6 +218,14 @@ public class GuardTests : Level
         level.Player.transform.position = new Vector3(3, 0, 4);
         Run(1);
         Assert.Equal(Color.white, flashlight.AlertLight.color);
+
+        var wall = Make("Wall", new Vector3(0, 1, 2));
+        wall.tag = "Collision";
+        wall.AddComponent<BoxCollider>().size = new Vector3(4, 3, 0.5f);
+        Activate(wall);
+        level.Player.transform.position = new Vector3(0, 0, 5.5f);
+        Run(1);
+        Assert.Equal(Color.white, flashlight.AlertLight.color);
     }
 
     [Fact]
