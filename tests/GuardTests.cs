@@ -122,6 +122,15 @@ public class GuardTests : Level
         return flashlight;
     }
 
+    /// <summary>A wall that blocks sight, between a guard at the origin and a player ahead of it.</summary>
+    static GameObject Wall()
+    {
+        var wall = Make("Wall", new Vector3(0, 1, 2));
+        wall.tag = "Collision";
+        wall.AddComponent<BoxCollider>().size = new Vector3(4, 3, 0.5f);
+        return wall;
+    }
+
     static void MakeMasterAudio()
     {
         var audio = Make("MasterAudio");
@@ -163,9 +172,7 @@ public class GuardTests : Level
     public void WallsRangeAndInvincibilityKeepTheFlashlightIdle()
     {
         var level = MakeLevel(new Vector3(0, 0, 4));
-        var wall = Make("Wall", new Vector3(0, 1, 2));
-        wall.tag = "Collision";
-        wall.AddComponent<BoxCollider>().size = new Vector3(4, 3, 0.5f);
+        var wall = Wall();
         var flashlight = Flashlight(Make("Guard"));
         Activate(level.gameObject, wall, flashlight.gameObject);
         Run(1);
@@ -219,9 +226,7 @@ public class GuardTests : Level
         Run(1);
         Assert.Equal(Color.white, flashlight.AlertLight.color);
 
-        var wall = Make("Wall", new Vector3(0, 1, 2));
-        wall.tag = "Collision";
-        wall.AddComponent<BoxCollider>().size = new Vector3(4, 3, 0.5f);
+        var wall = Wall();
         Activate(wall);
         level.Player.transform.position = new Vector3(0, 0, 5.5f);
         Run(1);
