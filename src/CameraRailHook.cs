@@ -52,10 +52,10 @@ class CameraRailHook : MonoBehaviour
             Vector3 pForward, pPos;
 
             cr.FindNearestCameraPosition(Target.position, out pDist, out pForward, out pPos);            
-            // Both the threshold and the stored best have the rail's offset subtracted. If the
-            // winner had distance 10 and offset 2, best is 8, so a rail with offset 3 needs a
-            // distance under 5.
-            float pBestDistModified = pBestDistance-cr.PriorityOffset;
+            // A rail competes with its distance less its offset, and the best is stored the same
+            // way. If the winner had distance 10 and offset 2, best is 8, so a rail with offset 3
+            // needs a distance under 11.
+            float pBestDistModified = pBestDistance+cr.PriorityOffset;
             if (cr.FactorDotIntoDistance)
             {
                 float vDot = Vector3.Dot(pForward, (Target.position - pPos).normalized);

@@ -37,7 +37,7 @@ public class CameraTests : Level
         Run(0.1f);
         AssertNear(new Vector3(0, 6, 0), hook.transform.position);
 
-        line.PriorityOffset = -100;
+        point.PriorityOffset = 100;
         point.Area = null;
         point.AlwaysLookAtFocus = true;
         Run(0.1f);
