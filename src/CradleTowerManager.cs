@@ -27,10 +27,11 @@ class CradleTowerManager : MonoBehaviour
 
     public void Update()
     {
-        // Nothing latches this check, so once all platforms are aligned the sound and fade repeat
-        // every frame.
+        // Once all platforms are aligned, the manager switches itself off so the sound and fade
+        // play only once.
         if (_platforms.All(p => p.InPosition))
         {
+            enabled = false;
             foreach (var platform in _platforms)
                 platform.enabled = false;
             Stopper.enabled = false;

@@ -56,7 +56,7 @@ public class RoomTests : Level
         Run(0.1f);
         Assert.False(platforms[0].enabled || platforms[1].enabled);
         Assert.False(manager.Stopper.enabled);
-        Assert.Contains("Sound: Complete", Log.ToString());
+        Assert.Single(Log.ToString().Split('\n'), l => l.StartsWith("Sound: Complete"));
         Assert.Contains("Music: all playlists fade to volume 0", Log.ToString());
     }
 
