@@ -55,7 +55,8 @@ internal class SwitchGeneric : MonoBehaviour
     public void OnMouseDown()
     {
         Debug.Log("Clicked on SwitchGeneric");
-        if (OneTime && Fired)
+        // A reverting switch ignores clicks until it has reverted, so each Action gets its undo.
+        if ((OneTime || RevertsAfterTime) && Fired)
         {
             return;
         }
@@ -78,7 +79,6 @@ internal class SwitchGeneric : MonoBehaviour
         Fired = true;
         if (RevertsAfterTime)
         {
-            // Clicking again before the revert moves the revert time later.
             RevertBackTime = Time.time + RevertTime;
         }
 

@@ -255,6 +255,7 @@ public class RoomTests : Level
         Run(0.1f);
 
         Click(lever.transform.position);
+        Click(lever.transform.position);
         Assert.Equal(1, done);
         Assert.Equal(180, lever.transform.eulerAngles.y, 2);
         Run(1.1f);
