@@ -6,15 +6,16 @@ class Blackframe : MonoBehaviour {
     public bool BlackFrame;
 
     /// <summary>
-    /// The flag is cleared before drawing, so each set draws for one OnGUI call only.
+    /// The flag is cleared before drawing, so each set draws in one Repaint pass only.
     /// </summary>
     public void OnGUI() {
-        if(BlackFrame) {
+        if(BlackFrame && Event.current.type == EventType.Repaint) {
             BlackFrame = false;
             Texture2D black = new Texture2D(1, 1, TextureFormat.ARGB32, false);
-            black.SetPixel(0, 0, new Color(0, 0, 0, 0));
+            black.SetPixel(0, 0, new Color(0, 0, 0, 1));
             black.Apply();
             GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), black);
+            Destroy(black);
         }
     }
 }

@@ -79,18 +79,19 @@ class LevelSetup : MonoBehaviour
     }
 
     /// <summary>
-    /// Draws a single full-screen texture on the first GUI pass after Awake, then never again.
+    /// Draws a single full-screen black texture on the first Repaint pass after Awake, then never
+    /// again.
     /// </summary>
     public void OnGUI()
     {
-        if (!_blackFrame)
+        if (!_blackFrame || Event.current.type != EventType.Repaint)
         {
             return;
         }
 
         _blackFrame = false;
 
-        var c = new Color(0, 0, 0, 0);
+        var c = new Color(0, 0, 0, 1);
 
         // Set the pixel data
         var tex = new Texture2D(1, 1, TextureFormat.ARGB32, false);

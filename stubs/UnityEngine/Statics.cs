@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's static services (UnityEngine): time, input, application and level
-// loading, logging, PlayerPrefs, Resources, layers, screen, GUI, gizmos, movies and settings, and
-// the attributes that the scripts carry.
+// loading, logging, PlayerPrefs, Resources, layers, screen, GUI and its events, gizmos, movies and
+// settings, and the attributes that the scripts carry.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -145,11 +145,21 @@ namespace UnityEngine
         public static int height { get { return 720; } }
     }
 
+    public enum EventType { Repaint = 7, Layout = 8 }
+
+    /// <summary>The GUI event that OnGUI is handling: each frame has a Layout pass, then a Repaint pass.</summary>
+    public class Event
+    {
+        public static Event current { get; internal set; }
+        public EventType type { get; internal set; }
+    }
+
     public static class GUI
     {
+        /// <summary>Draws only in the Repaint pass, as Unity does.</summary>
         public static void DrawTexture(Rect position, Texture image)
         {
-            Debug.Log("GUI: texture " + (image == null ? "(none)" : image.name) + " drawn over " + position);
+            if (Event.current.type == EventType.Repaint) Debug.Log("GUI: texture " + (image == null ? "(none)" : image.name) + " drawn over " + position);
         }
     }
 
