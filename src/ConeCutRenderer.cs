@@ -113,12 +113,11 @@ class ConeCutRenderer : MonoBehaviour
             
 
         /// <summary>
-        /// Vector2.Angle returns the unsigned angle, 0 to 180 degrees, between the two vectors as
-        /// given.
+        /// The direction from origin to position, in degrees from the x axis, -180 to 180.
         /// </summary>
         protected float Angle(Vector2 origin, Vector2 position)
         {
-                return Vector2.Angle(origin, position);
+                return Mathf.Atan2(position.y - origin.y, position.x - origin.x) * Mathf.Rad2Deg;
         }
 
         /// <summary>

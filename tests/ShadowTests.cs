@@ -81,12 +81,12 @@ public class ShadowTests : Level
 
         cone.Render();
         Assert.Equal(8, cone.Angles.Length);
-        Assert.Contains(cone.Angles, a => Math.Abs(a - 8.13f) < 0.01f);
+        Assert.Contains(cone.Angles, a => Math.Abs(a + 45) < 0.01f);
 
         cone.transform.position = new Vector3(1, 0, 3);
         cone.Render();
         Assert.Equal(6, cone.Angles.Length);
-        Assert.Contains(cone.Angles, a => Math.Abs(a - Vector2.Angle(new Vector2(1, 3), new Vector2(1.866f, 3.5f))) < 0.01f);
+        Assert.Contains(cone.Angles, a => Math.Abs(a - 30) < 0.01f);
     }
 
     [Fact]
