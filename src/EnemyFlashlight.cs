@@ -185,6 +185,11 @@ class EnemyFlashlight : MonoBehaviour, IResetable
 
     public void Reset()
     {
+        // The editor also sends Reset when the component is added; only a checkpoint load in play
+        // restarts the guard.
+        if (!Application.isPlaying)
+            return;
+
         // Stop the running routine first, or Start would leave two detection loops running.
         StopAllCoroutines();
 
