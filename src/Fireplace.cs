@@ -61,7 +61,9 @@ internal class Fireplace : MonoBehaviour
 
     public void Fail()
     {
-        MasterFireplace.MasterAligned = 0;
+        // A delayed Fail that comes after a new fireplace froze keeps that fireplace's count.
+        if (MasterFireplace.MasterFrozenOn == -1)
+            MasterFireplace.MasterAligned = 0;
         FireObject.SetActive(true);
         MasterAudio.PlaySound3DAndForget("Relight", transform);
     }

@@ -121,12 +121,12 @@ public class PuzzleTests : Level
         fires[1].CurrentFrame = 3;
         Click(fires[1].transform.position);
         Assert.Equal(-1, master.MasterFrozenOn);
-        Run(2);
         Assert.True(master.FireObject.activeSelf);
-        Assert.True(fires[1].FireObject.activeSelf);
         Assert.Equal(-1, master.ThisFrozenOn);
 
         Click(master.transform.position);
+        Run(2);
+        Assert.True(fires[1].FireObject.activeSelf);
         fires[1].CurrentFrame = master.MasterFrozenOn;
         Click(fires[1].transform.position);
         Assert.False(fires[1].FireObject.activeSelf);
