@@ -221,6 +221,7 @@ public class PhysicsRecorderManager : MonoBehaviour
 						{
 							FrameProp newFrameProp = new FrameProp();
 							newFrameProp.frameNumber = frameNumber;
+							newFrameProp.time = Time.time;
 							newFrameProp.transformObject = fTransform.thisTransform;
 							newFrameProp.transformIndex = fTransform.index;
 							TransformProp transformProp = new TransformProp();
@@ -425,9 +426,8 @@ public class PhysicsRecorderManager : MonoBehaviour
 	{
 		foreach(FrameProp frameProp in frameProps)
 		{
-			// Every key uses the deltaTime of the frame that stopped the recording: at 0.02 s,
-			// frame 31 lands at 0.6 s.
-			float keyPos = (frameProp.frameNumber -1)*Time.deltaTime;
+			// Each key lands at the time of its sample, counted from the first sample.
+			float keyPos = frameProp.time - frameProps[0].time;
 			
 			if(recordRootTransform || frameProp.transformObject != TransformToWatch)
 			{

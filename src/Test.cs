@@ -24,6 +24,7 @@ public class TransformProp
 public class FrameProp
 {
     public int frameNumber;
+    public float time;
     public int transformIndex;
     public TransformProp transformProp;
     public Transform transformObject;

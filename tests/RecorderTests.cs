@@ -25,13 +25,14 @@ public class RecorderTests : Level
         for (int i = 0; i < 45; i++)
         {
             chip.transform.localPosition = new Vector3(0, i, 0);
-            Engine.Step(1 / 30f);
+            Engine.Step(i < 27 ? 1 / 30f : 0.01f);
         }
 
         var clip = rock.GetComponent<Animation>().Clips["PhysicsRecord001"];
         var keys = clip.Curves["Chip:Transform.localPosition.y"].keys;
         Assert.InRange(keys.Length, 9, 11);
-        Assert.Equal(keys[1].value - keys[0].value, 3, 0);
+        Assert.Equal(3, keys[1].value - keys[0].value, 0);
+        Assert.Equal(0.1f, keys[1].time, 2);
         Assert.Equal(1, PlayerPrefs.GetInt("PhysicsRecorderRemoveRigidbodies"));
         Assert.Equal(1, PlayerPrefs.GetInt("PhysicsRecorderRemoveColliders"));
 
