@@ -113,14 +113,26 @@ public class PhysicsRecorderManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Appends to AllTransforms and registers a new empty clip under animationName on the watched
-	/// object's Animation, adding that component if absent.
+	/// Drops what an earlier recording gathered, fills AllTransforms afresh and registers a new
+	/// empty clip under animationName on the watched object's Animation, adding that component if
+	/// absent.
 	/// </summary>
 	private void initRecording()
 	{
 		if(TransformToWatch != null)
 		{
 			recordingStartedTime = Time.time;
+			AllTransforms.Clear();
+			frameProps.Clear();
+			frameNumber = 0;
+			curvesInitialized = false;
+			transformCurvesPositionX.Clear();
+			transformCurvesPositionY.Clear();
+			transformCurvesPositionZ.Clear();
+			transformCurvesRotationX.Clear();
+			transformCurvesRotationY.Clear();
+			transformCurvesRotationZ.Clear();
+			transformCurvesRotationW.Clear();
 			
 			findAllTransforms();
 			

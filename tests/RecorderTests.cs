@@ -53,6 +53,7 @@ public class RecorderTests : Level
         keyed.recorderEnabled = true;
         keyed.TransformToWatch = rock.transform;
         keyed.startMode = STARTMODE.OnKeyPress;
+        keyed.stopRecordingAfterSeconds = 0.25f;
         var unset = Make("Unset").AddComponent<PhysicsRecorderManager>();
         unset.recorderEnabled = true;
         Activate(rock, keyed.gameObject, unset.gameObject);
@@ -61,5 +62,10 @@ public class RecorderTests : Level
         Assert.Null(rock.GetComponent<Animation>());
         Press(KeyCode.F8);
         Assert.NotNull(rock.GetComponent<Animation>());
+        Run(0.5f);
+        int keys = rock.GetComponent<Animation>().Clips["PhysicsRecord001"].Curves[":Transform.localPosition.y"].keys.Length;
+        Press(KeyCode.F8);
+        Run(0.5f);
+        Assert.Equal(keys, rock.GetComponent<Animation>().Clips["PhysicsRecord001"].Curves[":Transform.localPosition.y"].keys.Length);
     }
 }
