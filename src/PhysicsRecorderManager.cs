@@ -269,6 +269,9 @@ public class PhysicsRecorderManager : MonoBehaviour
 		if(!Application.isPlaying)
 		{
 			isRecording = false;
+			// Leaving play mode restores the scene without AllTransforms, so it is gathered again.
+			if(AllTransforms.Count == 0 && TransformToWatch != null)
+				findAllTransforms();
 			
 			if(PlayerPrefs.GetInt("CreateAnimationAfterRecording") == 1)
 			{
