@@ -103,7 +103,7 @@ internal class CrownJewels : MonoBehaviour
             {
                 SelectedJewel.CurrentPivot.Switch.SetBool("Pull", true);
                 Highlight.SetActive(true);
-                MasterAudio.PlaySound("Select");
+                MasterAudio.PlaySound(SelectSound);
                 if (pivot.Jewels.Count > 0)
                     Highlight.transform.position = SelectedJewel.CurrentPivot.Jewels.Peek().transform.position + new Vector3(0, 2, 0);
                 else
