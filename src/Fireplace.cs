@@ -122,7 +122,7 @@ internal class Fireplace : MonoBehaviour
             {
                 if (CurrentFrame != MasterFireplace.MasterFrozenOn)
                 {
-                    MasterAudio.PlaySound3DAndForget("Extinguish", null);
+                    MasterAudio.PlaySound3DAndForget("Extinguish", transform);
                     FireObject.SetActive(false);
                     // Fail is delayed so the fire goes out briefly before relighting.
                     Invoke("Fail", 1.5f);
