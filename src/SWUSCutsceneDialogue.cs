@@ -104,9 +104,11 @@ public class SWUSCutsceneDialogue : USEventBase
 			AffectedObject.GetComponent<Animator>().SetBool("Talking", false);
 		}
 
-		if (audio != null)
+		var voice = AffectedObject.GetComponent<AudioSource>();
+
+		if (voice)
 		{
-			audio.Stop();
+			voice.Stop();
 		}
 		
 		base.EndEvent();
