@@ -14,7 +14,7 @@ class UINextLevel : MonoBehaviour
         bool dontEnforce = !Debug.isDebugBuild;
 
         if (Application.isEditor)
-            dontEnforce = true;
+            dontEnforce = false;
 
         if (EnforceLevel && dontEnforce)
         {
