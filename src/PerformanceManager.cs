@@ -27,12 +27,12 @@ class PerformanceManager : MonoBehaviour {
         // _systems.
         _systemsMax = _systems.Select(p => p.maxParticles).ToArray();
 
-		// The saved preference defaults to 1, meaning high. Only the flag is read here. No
-		// settings are applied until a spec method runs.
+		// The saved preference defaults to 1, meaning high. High is what the scene already has;
+		// a saved low is applied here.
 		HighSpec = PlayerPrefs.GetInt("PerformanceSpec", 1) > 0;
 
 		// WP8 always starts in low spec.
-		if(Application.platform == RuntimePlatform.WP8Player) {
+		if(!HighSpec || Application.platform == RuntimePlatform.WP8Player) {
             SetLowSpec();
         }
     }
@@ -69,6 +69,11 @@ class PerformanceManager : MonoBehaviour {
 		MainCamera.GetComponent<EdgeDetectEffectNormals>().enabled = true;
         if(CutsceneCamera != null) {
             CutsceneCamera.GetComponent<EdgeDetectEffectNormals>().enabled = true;
+        }
+
+		MainCamera.GetComponent<AntialiasingAsPostEffect>().enabled = true;
+        if(CutsceneCamera != null) {
+            CutsceneCamera.GetComponent<AntialiasingAsPostEffect>().enabled = true;
         }
     }
 
