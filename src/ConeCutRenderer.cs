@@ -302,10 +302,10 @@ public partial struct ConeCutCircle
         public static Vector2 ClosestIntersection(Vector2 center, float radius, Vector2 lineStart, Vector2 lineEnd)
         {
             Vector2 p1, p2;
-            int num = FindLineCircleIntersections(center.x, center.y, radius, lineStart, lineEnd, out p1, out p2);
+            int count = FindLineCircleIntersections(center.x, center.y, radius, lineStart, lineEnd, out p1, out p2);
 
-            if (num == 1) return p1;
-            if (num == 2)
+            if (count == 1) return p1;
+            if (count == 2)
             {
                 double sideA = Vector3Utils.SqrDistance(p1, lineStart);
                 double sideB = Vector3Utils.SqrDistance(p2, lineStart);

@@ -51,13 +51,13 @@ class ConeManager : MonoBehaviour
 
                 // A box can carry both platform components, and each one gets the same 2D
                 // collider.
-                var bp = b.GetComponent<BlockingPlatform>();
-                if (bp != null)
-                    bp.PairedCollider = poly;
+                var blockingPlatform = b.GetComponent<BlockingPlatform>();
+                if (blockingPlatform != null)
+                    blockingPlatform.PairedCollider = poly;
                 
-                var bp2 = b.GetComponent<MovingPlatform>();
-                if (bp2 != null)
-                    bp2.PairedCollider = poly;
+                var movingPlatform = b.GetComponent<MovingPlatform>();
+                if (movingPlatform != null)
+                    movingPlatform.PairedCollider = poly;
             }
 
             foreach (var b in DB.CapsuleColliders)
@@ -68,19 +68,19 @@ class ConeManager : MonoBehaviour
                 go.transform.position = new Vector3(b.transform.position.x, b.transform.position.z);
                 // A rotation about the 3D y axis becomes a rotation about the 2D z axis.
                 go.transform.eulerAngles = new Vector3(0, 0, b.transform.eulerAngles.y);
-                var poly = go.AddComponent<CircleCollider2D>();
+                var circle = go.AddComponent<CircleCollider2D>();
                 // Only the x component of the world scale is applied, so a capsule scale of 2
                 // turns radius 0.5 into 1.
-                poly.radius = b.radius * b.transform.lossyScale.x;
-                poly.center = Vector2.zero;
+                circle.radius = b.radius * b.transform.lossyScale.x;
+                circle.center = Vector2.zero;
 
-                var bp = b.GetComponent<BlockingPlatform>();
-                if (bp != null)
-                    bp.PairedCollider = poly;
+                var blockingPlatform = b.GetComponent<BlockingPlatform>();
+                if (blockingPlatform != null)
+                    blockingPlatform.PairedCollider = circle;
                 
-                var bp2 = b.GetComponent<MovingPlatform>();
-                if (bp2 != null)
-                    bp2.PairedCollider = poly;
+                var movingPlatform = b.GetComponent<MovingPlatform>();
+                if (movingPlatform != null)
+                    movingPlatform.PairedCollider = circle;
             }
         }
     }
@@ -111,14 +111,14 @@ class ConeManager : MonoBehaviour
                     + _dataTmp[7].y) / 8f;
         // Keeps corners at or above the mean height. For an upright box that is exactly the four
         // top corners, in the order (+x,+z), (+x,-z), (-x,+z), (-x,-z).
-        var lowerData = _dataTmp.Where(d => d.y >= avgY).ToArray();
+        var topCorners = _dataTmp.Where(d => d.y >= avgY).ToArray();
 
         // Indices 1,0,2,3 give (+x,-z), (+x,+z), (-x,+z), (-x,-z), which walks around the face
         // instead of crossing it. Points are made relative to the box position so they are local
         // to the 2D object placed there.
-        vertices[0] = lowerData[1] - t.position;
-        vertices[1] = lowerData[0] - t.position;
-        vertices[2] = lowerData[2] - t.position;
-        vertices[3] = lowerData[3] - t.position;
+        vertices[0] = topCorners[1] - t.position;
+        vertices[1] = topCorners[0] - t.position;
+        vertices[2] = topCorners[2] - t.position;
+        vertices[3] = topCorners[3] - t.position;
     }
 }

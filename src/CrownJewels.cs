@@ -64,21 +64,21 @@ internal class CrownJewels : MonoBehaviour
             return;
         }
 
-        var p = SelectedJewel;
+        var jewel = SelectedJewel;
 
-        if (p != null)
+        if (jewel != null)
         {
-            if (IsValid(p, pivot))
+            if (IsValid(jewel, pivot))
             {
                 pivot.Switch.SetBool("Pull", true);
-                pivot.Jewels.Push(p);
+                pivot.Jewels.Push(jewel);
                 // Remove, not Pop, takes the jewel out of its old stack; that jewel is the one
                 // Peek returned when it was picked.
-                p.CurrentPivot.Jewels.Remove(p);
-                p.CurrentPivot = pivot;
+                jewel.CurrentPivot.Jewels.Remove(jewel);
+                jewel.CurrentPivot = pivot;
                 // Released by AnimateRoutine once the jewel has landed.
                 _locked = true;
-                StartCoroutine(AnimateRoutine(p, pivot));
+                StartCoroutine(AnimateRoutine(jewel, pivot));
 
                 MasterAudio.PlaySound(MoveSound);
                 Highlight.SetActive(false);
@@ -205,9 +205,9 @@ public class JewelStack<T>
     {
         if (_items.Count > 0)
         {
-            var obj = _items[_items.Count - 1];
+            var top = _items[_items.Count - 1];
             _items.RemoveAt(_items.Count - 1);
-            return obj;
+            return top;
         }
         else
             return default(T);

@@ -32,11 +32,11 @@ internal class DressingRoomLightManager : MonoBehaviour
         // With no candles this divides zero by zero and gives NaN.
         var percent = (float) Lit/_lights.Length;
 
-        var buddy = EndRoomFlashlight.Dyn;
+        var dynLight = EndRoomFlashlight.Dyn;
 
-        if (buddy != null)
+        if (dynLight != null)
         {
-            buddy.lightRadius = Mathf.Lerp(EndRoomRadiusMin, EndRoomRadiusMax, percent);
+            dynLight.lightRadius = Mathf.Lerp(EndRoomRadiusMin, EndRoomRadiusMax, percent);
         }
 
         // Fog goes off once all candles but one are lit: with 5 candles, at 4 lit.

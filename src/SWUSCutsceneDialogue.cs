@@ -114,7 +114,7 @@ public class SWUSCutsceneDialogue : USEventBase
 		base.EndEvent();
 	}
 
-	public override void ProcessEvent( float deltaTime )
+	public override void ProcessEvent( float runningTime )
 	{
 		// A zero or negative rate shows the whole text at once and avoids dividing by zero.
 		if (printRatePerCharacter <= 0.0f)
@@ -125,7 +125,7 @@ public class SWUSCutsceneDialogue : USEventBase
 		{
 
 			// We need to work out where in the string to get to
-			int	curNumChars	= (int)( deltaTime / printRatePerCharacter );
+			int	curNumChars	= (int)( runningTime / printRatePerCharacter );
 			
 			if (curNumChars < textToPrint.Length)
 			{
@@ -151,11 +151,11 @@ public class SWUSCutsceneDialogue : USEventBase
 	{		
 		currentText = priorText;
 		display = false;
-		var login = AffectedObject.GetComponent<AudioSource>();
+		var voice = AffectedObject.GetComponent<AudioSource>();
 		
-		if (login)
+		if (voice)
 		{
-			login.Stop();
+			voice.Stop();
 		}
 	}
 }
