@@ -12,7 +12,7 @@ class Blackframe : MonoBehaviour {
         if(BlackFrame && Event.current.type == EventType.Repaint) {
             BlackFrame = false;
             Texture2D black = new Texture2D(1, 1, TextureFormat.ARGB32, false);
-            black.SetPixel(0, 0, new Color(0, 0, 0, 1));
+            black.SetPixel(0, 0, Color.black);
             black.Apply();
             GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), black);
             Destroy(black);

@@ -13,7 +13,7 @@ class CloneAndOffsetAnimation : MonoBehaviour
             GameObject pClone = Instantiate(Source) as GameObject;
             // Clone i starts at normalized time i/CloneCount, so 4 clones start at 0, 0.25, 0.5
             // and 0.75. Source needs an Animator.
-            pClone.GetComponent<Animator>().Play(AnimStateName, 0, (float)i / (float)CloneCount);
+            pClone.GetComponent<Animator>().Play(AnimStateName, 0, (float)i / CloneCount);
         }
     }
 }

@@ -30,7 +30,7 @@ class ConeManager : MonoBehaviour
             var root = new GameObject("Colliders2D");
             
             root.transform.position = Vector3.zero + new Vector3(0, 0, -150);
-            root.transform.eulerAngles = new Vector3(0, 0, 0);
+            root.transform.eulerAngles = Vector3.zero;
             root.transform.localScale = new Vector3(-1, 1, 1);
             root.layer = LayerMask.NameToLayer("ShadowLayer");
             root.transform.position = Vector3.zero;

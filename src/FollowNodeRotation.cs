@@ -11,6 +11,6 @@ class FollowNodeRotation : MonoBehaviour
 
     public void Update()
     {
-        transform.eulerAngles = Vector3.Scale(Target.eulerAngles, new Vector3(0, 1f, 0)) + new Vector3(0, YOffset, 0);
+        transform.eulerAngles = Vector3.Scale(Target.eulerAngles, Vector3.up) + new Vector3(0, YOffset, 0);
     }
 }

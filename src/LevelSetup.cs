@@ -91,7 +91,7 @@ class LevelSetup : MonoBehaviour
 
         _blackFrame = false;
 
-        var c = new Color(0, 0, 0, 1);
+        var c = Color.black;
 
         // Set the pixel data
         var tex = new Texture2D(1, 1, TextureFormat.ARGB32, false);
