@@ -2,10 +2,6 @@ using UnityEngine;
 
 class Checkpoint : MonoBehaviour
 {
-    public Checkpoint()
-    {
-    }
-
     public void OnTriggerEnter(Collider c)
     {
         // Only the player's collider triggers this, and every entry calls ReachCheckpoint again.
@@ -19,10 +15,6 @@ class Checkpoint : MonoBehaviour
 
 public class CheckpointSaveData
 {
-    public CheckpointSaveData()
-    {
-    }
-
     public UnityEngine.Vector3 Position;
 
     public UnityEngine.Quaternion Rotation;
