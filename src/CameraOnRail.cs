@@ -32,21 +32,21 @@ public class CameraOnRail : MonoBehaviour
     /// Projects pnt onto the segment and clamps to its ends. With start (0,0,0), end (10,0,0) and
     /// pnt (15,3,0), d = 15 clamps to 10 and the end is returned.
     /// </summary>
-    public static UnityEngine.Vector3 NearestPointOnFiniteLine(UnityEngine.Vector3 start, UnityEngine.Vector3 end, UnityEngine.Vector3 pnt)
+    public static Vector3 NearestPointOnFiniteLine(Vector3 start, Vector3 end, Vector3 pnt)
     {
-        UnityEngine.Vector3 line = (end - start);
+        Vector3 line = (end - start);
         float len = line.magnitude;
         line.Normalize();
 
-        UnityEngine.Vector3 v = pnt - start;
-        float d = UnityEngine.Vector3.Dot(v, line);
-        d = UnityEngine.Mathf.Clamp(d, 0f, len);
+        Vector3 v = pnt - start;
+        float d = Vector3.Dot(v, line);
+        d = Mathf.Clamp(d, 0f, len);
         return start + line * d;
     }
 
     public void OnDrawGizmos()
     {
-        Gizmos.color = UnityEngine.Color.gray;
+        Gizmos.color = Color.gray;
         if (LinearRailA != null && LinearRailB != null)
         {
             Gizmos.DrawLine(LinearRailA.transform.position, LinearRailB.transform.position);
@@ -59,14 +59,14 @@ public class CameraOnRail : MonoBehaviour
 
     public void OnDrawGizmosSelected()
     {
-        UnityEngine.Gizmos.color = UnityEngine.Color.yellow;
+        Gizmos.color = Color.yellow;
         if (LinearRailA != null && LinearRailB != null)
         {
-            UnityEngine.Gizmos.DrawLine(LinearRailA.transform.position, LinearRailB.transform.position);
+            Gizmos.DrawLine(LinearRailA.transform.position, LinearRailB.transform.position);
         }
         else if (LinearRailA != null)
         {
-            UnityEngine.Gizmos.DrawFrustum(LinearRailA.transform.position, 52, 45, 0.1f, 16.0f/9.0f);
+            Gizmos.DrawFrustum(LinearRailA.transform.position, 52, 45, 0.1f, 16.0f/9.0f);
         }
     }
 
@@ -90,8 +90,8 @@ public class CameraOnRail : MonoBehaviour
     {
         if (Area != null)
         {
-            UnityEngine.Debug.DrawLine(position, position + UnityEngine.Vector3.up, UnityEngine.Color.red);
-            UnityEngine.Debug.DrawLine(Area.center, Area.center + UnityEngine.Vector3.up, UnityEngine.Color.yellow);
+            Debug.DrawLine(position, position + Vector3.up, Color.red);
+            Debug.DrawLine(Area.center, Area.center + Vector3.up, Color.yellow);
             bool pAreaInBounds = Area.bounds.Contains(position);
             DebugInArea = pAreaInBounds;
             if (!pAreaInBounds)
@@ -107,19 +107,19 @@ public class CameraOnRail : MonoBehaviour
     /// The first configured mode wins: AreaRail, then the A-B rail, then the single point A. A
     /// distance of float.MaxValue tells the hook this rail is unusable.
     /// </summary>
-    public void FindNearestCameraPosition(UnityEngine.Vector3 focusPosition, out float distance, out UnityEngine.Vector3 forwardNormal, out UnityEngine.Vector3 position)
+    public void FindNearestCameraPosition(Vector3 focusPosition, out float distance, out Vector3 forwardNormal, out Vector3 position)
     {
         if (AreaRail != null)
         {
-            UnityEngine.Vector3 pClosestPoint = AreaRail.ClosestPointOnBounds(focusPosition);
+            Vector3 pClosestPoint = AreaRail.ClosestPointOnBounds(focusPosition);
             
             position = pClosestPoint + Offset;
             // AreaLookTransform must be set whenever AreaRail is, because it alone supplies the
             // view direction.
             forwardNormal = AreaLookTransform.transform.forward;
-            distance = UnityEngine.Vector3.Distance(pClosestPoint, focusPosition);
+            distance = Vector3.Distance(pClosestPoint, focusPosition);
 
-            if (!IsInView(focusPosition, position, UnityEngine.Quaternion.FromToRotation(UnityEngine.Vector3.forward, forwardNormal)))
+            if (!IsInView(focusPosition, position, Quaternion.FromToRotation(Vector3.forward, forwardNormal)))
             {
                 distance = float.MaxValue;
             }
@@ -131,33 +131,33 @@ public class CameraOnRail : MonoBehaviour
         {
             if (LinearRailB != null)
             {
-                UnityEngine.Vector3 p = NearestPointOnFiniteLine(LinearRailA.position, LinearRailB.position, focusPosition);
-                float pDistA = UnityEngine.Vector3.Distance(p, LinearRailA.position);
-                float pDistB = UnityEngine.Vector3.Distance(p, LinearRailB.position);
+                Vector3 p = NearestPointOnFiniteLine(LinearRailA.position, LinearRailB.position, focusPosition);
+                float pDistA = Vector3.Distance(p, LinearRailA.position);
+                float pDistB = Vector3.Distance(p, LinearRailB.position);
                 // This is the fraction of the way from A to B. If p is 4 from A and 6 from B, the
                 // two facings are blended 0.4 of the way toward B.
                 float pDistC = pDistA / (pDistA + pDistB);
 
-                UnityEngine.Vector3 forward = UnityEngine.Vector3.Lerp(LinearRailA.forward, LinearRailB.forward, pDistC);
+                Vector3 forward = Vector3.Lerp(LinearRailA.forward, LinearRailB.forward, pDistC);
 
-                distance = UnityEngine.Vector3.Distance(p, focusPosition);
+                distance = Vector3.Distance(p, focusPosition);
                 forwardNormal = forward;
 
                 position = p + Offset;
 
-                if (!IsInView(focusPosition, position, UnityEngine.Quaternion.FromToRotation(UnityEngine.Vector3.forward, forwardNormal)))
+                if (!IsInView(focusPosition, position, Quaternion.FromToRotation(Vector3.forward, forwardNormal)))
                 {
                     distance = float.MaxValue;
                 }
                 return;
             }
             // With no B, the camera sits at A and uses A's facing.
-            distance = UnityEngine.Vector3.Distance(LinearRailA.transform.position, focusPosition);
+            distance = Vector3.Distance(LinearRailA.transform.position, focusPosition);
 
             position = LinearRailA.position + Offset;
             forwardNormal = LinearRailA.forward;
 
-            if (!IsInView(focusPosition, position, UnityEngine.Quaternion.FromToRotation(UnityEngine.Vector3.forward, forwardNormal)))
+            if (!IsInView(focusPosition, position, Quaternion.FromToRotation(Vector3.forward, forwardNormal)))
             {
                 distance = float.MaxValue;
             }

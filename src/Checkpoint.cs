@@ -15,9 +15,9 @@ class Checkpoint : MonoBehaviour
 
 public class CheckpointSaveData
 {
-    public UnityEngine.Vector3 Position;
+    public Vector3 Position;
 
-    public UnityEngine.Quaternion Rotation;
+    public Quaternion Rotation;
 
     public int Data1;
 

@@ -180,7 +180,7 @@ internal class CrownJewels : MonoBehaviour
 /// </summary>
 public class JewelStack<T>
 {
-    readonly System.Collections.Generic.List<T> _items = new System.Collections.Generic.List<T>();
+    readonly List<T> _items = new List<T>();
 
     public void Push(T item)
     {

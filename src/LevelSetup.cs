@@ -170,26 +170,26 @@ class LevelSetup : MonoBehaviour
 
         yield return null;
 
-        DarkTonic.MasterAudio.DynamicSoundGroupCreator[] groups =
-                FindObjectsOfType<DarkTonic.MasterAudio.DynamicSoundGroupCreator>();
+        DynamicSoundGroupCreator[] groups =
+                FindObjectsOfType<DynamicSoundGroupCreator>();
 
-        foreach (DarkTonic.MasterAudio.DynamicSoundGroupCreator soundGroup in groups)
+        foreach (DynamicSoundGroupCreator soundGroup in groups)
         {
             soundGroup.enabled = true;
         }
 
         yield return null;
 
-        while (!DarkTonic.MasterAudio.MasterAudio.SoundsReady)
+        while (!MasterAudio.SoundsReady)
         {
             yield return null;
         }
 
         // Changes the playlist only when it differs, so music already playing for this playlist
         // keeps going.
-        if (DarkTonic.MasterAudio.MasterAudio.OnlyPlaylistController.PlaylistName != Playlist)
+        if (MasterAudio.OnlyPlaylistController.PlaylistName != Playlist)
         {
-            DarkTonic.MasterAudio.MasterAudio.OnlyPlaylistController.ChangePlaylist(Playlist);
+            MasterAudio.OnlyPlaylistController.ChangePlaylist(Playlist);
         }
     }
 

@@ -8,16 +8,16 @@ namespace JaltaVan.Shared
 		/// <summary>
 		/// Starts as an empty delegate so listeners() can be invoked without a null check.
 		/// </summary>
-		System.Action listeners = delegate {};
+		Action listeners = delegate {};
 		
-		static System.Action rv;
+		static Action rv;
 		
-		public void AddUpdateListener(System.Action listener)
+		public void AddUpdateListener(Action listener)
 		{
 			return;
 		}
 		
-		public void RemoveUpdateListener(System.Action listener)
+		public void RemoveUpdateListener(Action listener)
 		{
 			return;
 		}
